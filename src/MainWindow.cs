@@ -208,26 +208,27 @@ namespace DalnoZo.Radical.HitAndRun.CarRenamer
 			Pure3D.File File = new Pure3D.File((IChunkListener)null);
 			try
 			{
+				FileTypes Type1 = default(FileTypes);
+				FileTypes Type2 = default(FileTypes);
 				using (FileStream stream = new FileStream(Path, FileMode.Open, FileAccess.Read, FileShare.Read))
 				{
-					FileTypes Type1 = default(FileTypes);
-					FileTypes Type2 = default(FileTypes);
 					File.Load(stream, ref Type1, ref Type2);
-					
-					// Load reports the container type in Type1 and the inner format in Type2.
-					// Saving always writes uncompressed little-endian data, so these flags drive
-					// the warnings in CheckType, and RZ forces Save As.
-					Compressed = (Type1 == FileTypes.CompressedPure3D) | (Type1 == FileTypes.CompressedPure3DBigEndian);
-					BigEndian = Type2 == FileTypes.Pure3DBigEndian;
-					RZ = Type1 == FileTypes.RZ;
 				}
-				// A false result means the user cancelled a warning, and nothing has been loaded.
-				// Exceptions, including "This is not a car.", end up in the handler below as an
-				// error box.
+				// A false result means the user cancelled a warning, and nothing has been loaded:
+				// the file loaded before keeps its flags. Exceptions, including "This is not a
+				// car.", end up in the handler below as an error box, and leave the flags too.
 				if (!LoadFile(File, Path))
 				{
 					return;
 				}
+				
+				// Load reports the container type in Type1 and the inner format in Type2.
+				// Saving always writes uncompressed little-endian data, so these flags drive
+				// the warnings in CheckType, and RZ forces Save As. They are set only once the
+				// new file is loaded.
+				Compressed = (Type1 == FileTypes.CompressedPure3D) | (Type1 == FileTypes.CompressedPure3DBigEndian);
+				BigEndian = Type2 == FileTypes.Pure3DBigEndian;
+				RZ = Type1 == FileTypes.RZ;
 			}
 			catch (Exception ex)
 			{
