@@ -159,14 +159,14 @@ namespace Pure3D
 				Reader.WriteField(Data, Layout[i], Fields[i]);
 			}
 			Data.Write(this.Data, 0, this.Data.Length);
-			byte[] Children = this.Children.SelectMany(Child => Child.GetBytes()).ToArray();
+			byte[] ChildBytes = Children.SelectMany(Child => Child.GetBytes()).ToArray();
 			MemoryStream Bytes = new MemoryStream();
-			foreach (uint Value in new uint[] { (uint)Type, 12 + (uint)Data.Length, 12 + (uint)Data.Length + (uint)Children.Length })
+			foreach (uint Value in new uint[] { (uint)Type, 12 + (uint)Data.Length, 12 + (uint)Data.Length + (uint)ChildBytes.Length })
 			{
 				Bytes.Write(BitConverter.GetBytes(Value), 0, 4);
 			}
 			Data.WriteTo(Bytes);
-			Bytes.Write(Children, 0, Children.Length);
+			Bytes.Write(ChildBytes, 0, ChildBytes.Length);
 			return Bytes.ToArray();
 		}
 	}
