@@ -153,19 +153,19 @@ namespace Pure3D
 		/// <summary>The chunk and its children, little-endian, with their sizes worked out anew.</summary>
 		internal byte[] GetBytes()
 		{
-			MemoryStream Data = new MemoryStream();
+			MemoryStream OwnData = new MemoryStream();
 			for (int i = 0; i < Layout.Length; i++)
 			{
-				Reader.WriteField(Data, Layout[i], Fields[i]);
+				Reader.WriteField(OwnData, Layout[i], Fields[i]);
 			}
-			Data.Write(this.Data, 0, this.Data.Length);
+			OwnData.Write(Data, 0, Data.Length);
 			byte[] ChildBytes = Children.SelectMany(Child => Child.GetBytes()).ToArray();
 			MemoryStream Bytes = new MemoryStream();
-			foreach (uint Value in new uint[] { (uint)Type, 12 + (uint)Data.Length, 12 + (uint)Data.Length + (uint)ChildBytes.Length })
+			foreach (uint Value in new uint[] { (uint)Type, 12 + (uint)OwnData.Length, 12 + (uint)OwnData.Length + (uint)ChildBytes.Length })
 			{
 				Bytes.Write(BitConverter.GetBytes(Value), 0, 4);
 			}
-			Data.WriteTo(Bytes);
+			OwnData.WriteTo(Bytes);
 			Bytes.Write(ChildBytes, 0, ChildBytes.Length);
 			return Bytes.ToArray();
 		}

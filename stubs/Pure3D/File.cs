@@ -154,7 +154,10 @@ namespace Pure3D
 		}
 	}
 	
-	/// <summary>Reads numbers, strings and four-character codes in the file's byte order.</summary>
+	/// <summary>
+	/// Reads numbers, strings and four-character codes in the file's byte order, and writes
+	/// fields of the same kinds little-endian.
+	/// </summary>
 	internal class Reader
 	{
 		internal static readonly Encoding Latin1 = Encoding.GetEncoding(28591);
