@@ -13,7 +13,7 @@ namespace DalnoZo.Radical.HitAndRun.CarRenamer.Tests
 		}
 		
 		/// <summary>A plain file holding a car with every chunk that a save renames.</summary>
-		public static byte[] Car(string Name, bool BigEndian = false, bool WithPhysics = true)
+		public static byte[] Car(string Name, bool BigEndian = false, bool WithPhysics = true, uint FarIndex = 268)
 		{
 			byte[] U(params uint[] Values) => Values.SelectMany(Value => BigEndian ? BitConverter.GetBytes(Value).Reverse() : BitConverter.GetBytes(Value)).ToArray();
 			byte[] C(uint Id, byte[] Data, params byte[][] Children) => Cat(U(Id, 12 + (uint)Data.Length, 12 + (uint)(Data.Length + Children.Sum(Child => Child.Length))), Data, Cat(Children));
@@ -36,7 +36,7 @@ namespace DalnoZo.Radical.HitAndRun.CarRenamer.Tests
 				C(0x7010000, Cat(S(Name + "BV"), U(0), S(""), U(0, 0))),
 				C(0x7011000, Cat(S(Name + "BV"), U(0), S(""), U(0, 0, 0))),
 				C(0x3000100, U(12, 0, 0, 0, 0, 0, 0)),
-				C(0x3000100, U(268, 0, 0, 0, 0, 0, 0)),
+				C(0x3000100, U(FarIndex, 0, 0, 0, 0, 0, 0)),
 				C(0x12345, Encoding.ASCII.GetBytes("kept")));
 		}
 		

@@ -13,7 +13,7 @@ namespace DalnoZo.Radical.HitAndRun.CarRenamer.Tests
 {
 	/// <summary>
 	/// Each job of the program, through MainWindow as the application starts it. No test may
-	/// reach a TaskMessage box: it would wait for a click for ever.
+	/// reach a TaskMessage box unless Answer is running: it would wait for a click for ever.
 	/// </summary>
 	public class MainWindowTests : IDisposable
 	{
@@ -71,6 +71,15 @@ namespace DalnoZo.Radical.HitAndRun.CarRenamer.Tests
 		private static void Drag(MainWindow Window, string Handler, DragEventArgs Event)
 		{
 			typeof(MainWindow).GetMethod(Handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Window, new object[] { Window, Event });
+		}
+		
+		/// <summary>Answers every message box that opens with Result until the timer is stopped.</summary>
+		private static Timer Answer(DialogResult Result)
+		{
+			Timer Timer = new Timer { Interval = 100 };
+			Timer.Tick += (Sender, Event) => Application.OpenForms.Cast<Form>().Where(Form => !(Form is MainWindow)).ToList().ForEach(Box => Box.DialogResult = Result);
+			Timer.Start();
+			return Timer;
 		}
 		
 		[Fact]
@@ -183,6 +192,15 @@ namespace DalnoZo.Radical.HitAndRun.CarRenamer.Tests
 			byte[] Broken = CarFiles.Car("car");
 			Broken[8]++;
 			Assert.Throws<InvalidDataException>(() => Load(Broken));
+			
+			// A cancelled question or an error box leaves the loaded .rz file, flags included.
+			Window.LoadFile(Write("car.p3d.rz", CarFiles.RZ(CarFiles.Car("car"))));
+			using (Timer Timer = Answer(DialogResult.Cancel))
+			{
+				Window.LoadFile(Write("odd.p3d", CarFiles.Car("odd", FarIndex: 300)));
+				Window.LoadFile(Write("none.p3d", CarFiles.Car("none", WithPhysics: false)));
+			}
+			Assert.Equal(new object[] { "car.p3d.rz", "car", true }, new object[] { System.IO.Path.GetFileName(Window.LoadedPath), Window.TextBox2.Text, Window.RZ });
 		}
 	}
 }
