@@ -26,8 +26,8 @@ namespace DalnoZo.Radical.HitAndRun.CarRenamer
 		
 		public MainWindow()
 		{
-			DragDrop += Form1_DragDrop;
-			DragEnter += Form1_DragEnter;
+			DragDrop += MainWindow_DragDrop;
+			DragEnter += MainWindow_DragEnter;
 			DragLeave += MainWindow_DragLeave;
 			DragOver += MainWindow_DragOver;
 			Load += MainWindow_Load;
@@ -239,7 +239,7 @@ namespace DalnoZo.Radical.HitAndRun.CarRenamer
 			}
 		}
 		
-		private void Form1_DragDrop(object sender, DragEventArgs e)
+		private void MainWindow_DragDrop(object sender, DragEventArgs e)
 		{
 			if (DropTargetHelper != null)
 			{
@@ -252,7 +252,7 @@ namespace DalnoZo.Radical.HitAndRun.CarRenamer
 			LoadFile(Files[0]);
 		}
 		
-		private void Form1_DragEnter(object sender, DragEventArgs e)
+		private void MainWindow_DragEnter(object sender, DragEventArgs e)
 		{
 			if (e.Data.GetDataPresent(DataFormats.FileDrop))
 			{

@@ -106,12 +106,12 @@ namespace DalnoZo.Radical.HitAndRun.CarRenamer.Tests
 			MainWindow Window = Start();
 			string Path = Write("car.p3d", CarFiles.Car("car"));
 			DragEventArgs Two = new DragEventArgs(new DataObject(DataFormats.FileDrop, new[] { Path, Path }), 0, 0, 0, DragDropEffects.All, DragDropEffects.None);
-			Drag(Window, "Form1_DragEnter", Two);
+			Drag(Window, "MainWindow_DragEnter", Two);
 			Assert.Equal(DragDropEffects.None, Two.Effect);
 			DragEventArgs One = new DragEventArgs(new DataObject(DataFormats.FileDrop, new[] { Path }), 0, 0, 0, DragDropEffects.All, DragDropEffects.None);
-			Drag(Window, "Form1_DragEnter", One);
+			Drag(Window, "MainWindow_DragEnter", One);
 			Assert.Equal(DragDropEffects.Move, One.Effect);
-			Drag(Window, "Form1_DragDrop", One);
+			Drag(Window, "MainWindow_DragDrop", One);
 			Assert.Equal("car", Window.TextBox2.Text);
 		}
 		
