@@ -18,8 +18,8 @@ namespace DalnoZo.Radical.HitAndRun.CarRenamer
 		public Pure3D.File LoadedFile = null;
 		public string LoadedPath = null;
 		public DalnoZo.Radical.Simpsons.HitAndRun.Util.Car Car = null;
-		public CarCameraDataChunk CarCameraDataChunk = null;
-		public CarCameraDataChunk CarCameraDataChunk2 = null;
+		public CarCameraDataChunk NearCarCameraDataChunk = null;
+		public CarCameraDataChunk FarCarCameraDataChunk = null;
 		public bool Compressed = false;
 		public bool BigEndian = false;
 		public bool RZ = false;
@@ -165,8 +165,8 @@ namespace DalnoZo.Radical.HitAndRun.CarRenamer
 			LoadedFile = File;
 			
 			this.Car = Car;
-			CarCameraDataChunk = NearCarCameraDataChunk;
-			CarCameraDataChunk2 = FarCarCameraDataChunk;
+			this.NearCarCameraDataChunk = NearCarCameraDataChunk;
+			this.FarCarCameraDataChunk = FarCarCameraDataChunk;
 			
 			NumericUpDown1.Enabled = NearCarCameraDataChunk != null || FarCarCameraDataChunk != null;
 			Label1.Enabled = NearCarCameraDataChunk != null || FarCarCameraDataChunk != null;
@@ -539,20 +539,20 @@ namespace DalnoZo.Radical.HitAndRun.CarRenamer
 			string OldName = Car.Name;
 			string NewName = TextBox2.Text;
 			
-			if (CarCameraDataChunk != null || CarCameraDataChunk2 != null)
+			if (NearCarCameraDataChunk != null || FarCarCameraDataChunk != null)
 			{
 				// NumericUpDown1 is limited to 0..255, so this conversion cannot overflow or go
 				// negative.
 				uint Index = System.Convert.ToUInt32(NumericUpDown1.Value);
-				if (CarCameraDataChunk != null)
+				if (NearCarCameraDataChunk != null)
 				{
-					CarCameraDataChunk.Index = Index;
+					NearCarCameraDataChunk.Index = Index;
 				}
-				if (CarCameraDataChunk2 != null)
+				if (FarCarCameraDataChunk != null)
 				{
 					// Keeps the near/far pairing that LoadFile checks: the far chunk is always
 					// written as the chosen index plus 256.
-					CarCameraDataChunk2.Index = Index + 256;
+					FarCarCameraDataChunk.Index = Index + 256;
 				}
 			}
 			
