@@ -208,11 +208,11 @@ namespace DalnoZo.Radical.HitAndRun.CarRenamer
 			Pure3D.File File = new Pure3D.File((IChunkListener)null);
 			try
 			{
-				FileTypes Type1 = default(FileTypes);
-				FileTypes Type2 = default(FileTypes);
+				FileTypes ContainerType = default(FileTypes);
+				FileTypes DataType = default(FileTypes);
 				using (FileStream stream = new FileStream(Path, FileMode.Open, FileAccess.Read, FileShare.Read))
 				{
-					File.Load(stream, ref Type1, ref Type2);
+					File.Load(stream, ref ContainerType, ref DataType);
 				}
 				// A false result means the user cancelled a warning, and nothing has been loaded:
 				// the file loaded before keeps its flags. Exceptions, including "This is not a
@@ -222,13 +222,13 @@ namespace DalnoZo.Radical.HitAndRun.CarRenamer
 					return;
 				}
 				
-				// Load reports the container type in Type1 and the inner format in Type2.
+				// Load reports the container's type and the type of the Pure3D data inside it.
 				// Saving always writes uncompressed little-endian data, so these flags drive
 				// the warnings in CheckType, and RZ forces Save As. They are set only once the
 				// new file is loaded.
-				Compressed = (Type1 == FileTypes.CompressedPure3D) | (Type1 == FileTypes.CompressedPure3DBigEndian);
-				BigEndian = Type2 == FileTypes.Pure3DBigEndian;
-				RZ = Type1 == FileTypes.RZ;
+				Compressed = (ContainerType == FileTypes.CompressedPure3D) | (ContainerType == FileTypes.CompressedPure3DBigEndian);
+				BigEndian = DataType == FileTypes.Pure3DBigEndian;
+				RZ = ContainerType == FileTypes.RZ;
 			}
 			catch (Exception ex)
 			{

@@ -56,8 +56,8 @@ namespace DalnoZo.Radical.HitAndRun.CarRenamer.Tests
 		private static Pure3D.File Load(byte[] Bytes)
 		{
 			Pure3D.File File = new Pure3D.File(null);
-			FileTypes Type1 = FileTypes.RZ, Type2 = FileTypes.RZ;
-			File.Load(new MemoryStream(Bytes), ref Type1, ref Type2);
+			FileTypes ContainerType = FileTypes.RZ, DataType = FileTypes.RZ;
+			File.Load(new MemoryStream(Bytes), ref ContainerType, ref DataType);
 			return File;
 		}
 		

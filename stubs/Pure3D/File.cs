@@ -42,16 +42,16 @@ namespace Pure3D
 		}
 		
 		/// <summary>
-		/// Reads the whole file; Type1 is the container's type and Type2 the type of the
+		/// Reads the whole file; ContainerType is the container's type and DataType the type of the
 		/// Pure3D data inside it.
 		/// </summary>
-		public void Load(Stream Stream, ref FileTypes Type1, ref FileTypes Type2)
+		public void Load(Stream Stream, ref FileTypes ContainerType, ref FileTypes DataType)
 		{
 			MemoryStream Memory = new MemoryStream();
 			Stream.CopyTo(Memory);
 			byte[] Bytes = Memory.ToArray();
-			Type1 = Identify(Bytes);
-			if (Type1 == FileTypes.RZ)
+			ContainerType = Identify(Bytes);
+			if (ContainerType == FileTypes.RZ)
 			{
 				// A zlib stream: two header bytes, then deflate data.
 				Memory = new MemoryStream();
@@ -61,16 +61,16 @@ namespace Pure3D
 				}
 				Bytes = Memory.ToArray();
 			}
-			else if (Type1 == FileTypes.CompressedPure3D || Type1 == FileTypes.CompressedPure3DBigEndian)
+			else if (ContainerType == FileTypes.CompressedPure3D || ContainerType == FileTypes.CompressedPure3DBigEndian)
 			{
-				Bytes = Decompress(new Reader(Bytes, Type1 == FileTypes.CompressedPure3DBigEndian));
+				Bytes = Decompress(new Reader(Bytes, ContainerType == FileTypes.CompressedPure3DBigEndian));
 			}
-			Type2 = Identify(Bytes);
-			if (Type2 != FileTypes.Pure3D && Type2 != FileTypes.Pure3DBigEndian)
+			DataType = Identify(Bytes);
+			if (DataType != FileTypes.Pure3D && DataType != FileTypes.Pure3DBigEndian)
 			{
 				throw new InvalidDataException("This is not a Pure3D file.");
 			}
-			RootChunk = Chunk.Read(this, new Reader(Bytes, Type2 == FileTypes.Pure3DBigEndian), Bytes.Length);
+			RootChunk = Chunk.Read(this, new Reader(Bytes, DataType == FileTypes.Pure3DBigEndian), Bytes.Length);
 		}
 		
 		/// <summary>Writes the whole file, uncompressed and little-endian.</summary>
