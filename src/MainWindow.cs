@@ -230,12 +230,9 @@ namespace DalnoZo.Radical.HitAndRun.CarRenamer
 				BigEndian = DataType == FileTypes.Pure3DBigEndian;
 				RZ = ContainerType == FileTypes.RZ;
 			}
-			catch (Exception ex)
+			catch (Exception e)
 			{
-				ProjectData.SetProjectError(ex);
-				Exception e = ex;
 				TaskMessage.Show(this, TaskMessage.TaskMessageIcon.Error, TaskMessage.TaskMessageButtons.OK, e.Message, null, false, false);
-				ProjectData.ClearProjectError();
 			}
 		}
 		
@@ -510,22 +507,14 @@ namespace DalnoZo.Radical.HitAndRun.CarRenamer
 					LoadedFile.Write(stream);
 				}
 			}
-			catch (UnauthorizedAccessException ex)
+			catch (UnauthorizedAccessException)
 			{
-				ProjectData.SetProjectError(ex);
-				UnauthorizedAccessException e = ex;
-				bool ReturnValue1 = SaveAs(true);
-				ProjectData.ClearProjectError();
-				return ReturnValue1;
+				return SaveAs(true);
 			}
-			catch (Exception ex)
+			catch (Exception e)
 			{
-				ProjectData.SetProjectError(ex);
-				Exception e = ex;
 				TaskMessage.Show(this, TaskMessage.TaskMessageIcon.Error, TaskMessage.TaskMessageButtons.OK, e.Message, null, false, false);
-				bool ReturnValue2 = false;
-				ProjectData.ClearProjectError();
-				return ReturnValue2;
+				return false;
 			}
 			// Only reached after a successful write; both failure paths return earlier.
 			RemoveWarningsAndMessages();
@@ -645,12 +634,9 @@ namespace DalnoZo.Radical.HitAndRun.CarRenamer
 				// drag and drop still works without the drop image.
 				DropTargetHelper = (IDropTargetHelper)new DragDropHelper();
 			}
-			catch (System.Runtime.InteropServices.COMException ex)
+			catch (System.Runtime.InteropServices.COMException)
 			{
-				ProjectData.SetProjectError(ex);
-				System.Runtime.InteropServices.COMException e2 = ex;
 				DropTargetHelper = null;
-				ProjectData.ClearProjectError();
 			}
 			UpdateTitle();
 			if (global::DalnoZo.Radical.HitAndRun.CarRenamer.My.MyProject.Application.CommandLineArgs.Count > 0)
