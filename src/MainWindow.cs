@@ -611,18 +611,18 @@ namespace DalnoZo.Radical.HitAndRun.CarRenamer
 		{
 			// The build number is shown only when it is above zero, so version 1.2.0 shows as
 			// "1.2".
-			string FullVersion = global::DalnoZo.Radical.HitAndRun.CarRenamer.My.MyProject.Application.Info.Version.Major.ToString() + "." + global::DalnoZo.Radical.HitAndRun.CarRenamer.My.MyProject.Application.Info.Version.Minor.ToString();
-			if (global::DalnoZo.Radical.HitAndRun.CarRenamer.My.MyProject.Application.Info.Version.Build > 0)
+			string FullVersion = My.MyProject.Application.Info.Version.Major.ToString() + "." + My.MyProject.Application.Info.Version.Minor.ToString();
+			if (My.MyProject.Application.Info.Version.Build > 0)
 			{
-				FullVersion += "." + global::DalnoZo.Radical.HitAndRun.CarRenamer.My.MyProject.Application.Info.Version.Build.ToString();
+				FullVersion += "." + My.MyProject.Application.Info.Version.Build.ToString();
 			}
 			if (LoadedPath != null)
 			{
-				Text = Path.GetFileName(LoadedPath) + " - " + global::DalnoZo.Radical.HitAndRun.CarRenamer.My.MyProject.Application.Info.Title + " " + FullVersion;
+				Text = Path.GetFileName(LoadedPath) + " - " + My.MyProject.Application.Info.Title + " " + FullVersion;
 			}
 			else
 			{
-				Text = global::DalnoZo.Radical.HitAndRun.CarRenamer.My.MyProject.Application.Info.Title + " " + FullVersion;
+				Text = My.MyProject.Application.Info.Title + " " + FullVersion;
 			}
 		}
 
@@ -639,9 +639,9 @@ namespace DalnoZo.Radical.HitAndRun.CarRenamer
 				DropTargetHelper = null;
 			}
 			UpdateTitle();
-			if (global::DalnoZo.Radical.HitAndRun.CarRenamer.My.MyProject.Application.CommandLineArgs.Count > 0)
+			if (My.MyProject.Application.CommandLineArgs.Count > 0)
 			{
-				LoadFile(global::DalnoZo.Radical.HitAndRun.CarRenamer.My.MyProject.Application.CommandLineArgs[0]);
+				LoadFile(My.MyProject.Application.CommandLineArgs[0]);
 			}
 			// Releases the lock taken in the constructor; until this point the text box and check
 			// box handlers return early.
