@@ -205,7 +205,7 @@ namespace DalnoZo.Radical.HitAndRun.CarRenamer
 		
 		public void LoadFile(string Path)
 		{
-			Pure3D.File File = new Pure3D.File((IChunkListener)null);
+			Pure3D.File File = new Pure3D.File(null);
 			try
 			{
 				FileTypes ContainerType = default(FileTypes);
